@@ -12,6 +12,7 @@ namespace test
         static void Main(string[] args)
         {
             bool ooi;
+            string url = Environment.GetEnvironmentVariable("UPDATE_URL") ?? "https://updates.example/chatclient/";
  
             Mutex m = new Mutex(true, "WIA_DIO_COM", out ooi);
  
@@ -19,7 +20,7 @@ namespace test
             {
                 try
                 {
-                    WebRequest req = WebRequest.Create("https://updates.example/chatclient/version.txt");
+                    WebRequest req = WebRequest.Create(url + "version.txt");
                     WebResponse resp = req.GetResponse();
                     StreamReader sr = new StreamReader(resp.GetResponseStream());
                     string check = sr.ReadLine();
@@ -33,10 +34,10 @@ namespace test
                     if (locVer < srvVer)
                     {
                         WebClient wc = new WebClient();
-                        wc.DownloadFile("https://updates.example/chatclient/autoupdater.exe", "autoupdater.temp");
+                        wc.DownloadFile(url + "autoupdater.exe", "autoupdater.temp");
                         MessageBox.Show(string.Format("업데이트 할 항목들이 있습니다.\r\n 현재버젼 : {0} 최신버젼 : {1}", File.ReadAllText("version.txt"), check), " 업데이트 발견. ", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                         WebClient lwc = new WebClient();
-                        lwc.DownloadFile("https://updates.example/chatclient/version.txt", "version.temp");
+                        lwc.DownloadFile(url + "version.txt", "version.temp");
                         File.Delete("version.txt");
                         File.Delete("autoupdater.exe");
                         File.Move("version.temp", "version.txt");
